@@ -1,0 +1,22 @@
+using UnityEngine;
+
+[RequireComponent(typeof(InputCollector))]
+public class AttackController : MonoBehaviour
+{
+    [SerializeField]
+    [Tooltip("The flashlight turned on by each press")]
+    private FlashlightController m_flashlight;
+
+    private InputCollector _input;
+
+    void Start()
+    {
+        _input = GetComponent<InputCollector>();
+        _input.flashlightActions += OnFlashlight;
+    }
+
+    private void OnFlashlight()
+    {
+        m_flashlight.TurnOn();
+    }
+}
