@@ -12,10 +12,10 @@ public class AttackController : MonoBehaviour
     void Start()
     {
         _input = GetComponent<InputCollector>();
-        _input.flashlightActions += OnFlashlight;
+        _input.flashlightActions += TurnOnFlashlight;
     }
 
-    private void OnFlashlight()
+    private void TurnOnFlashlight()
     {
         m_flashlight.TurnOn();
     }
