@@ -51,7 +51,7 @@ public static class Scenes
         Set(enemy.AddComponent<TargetAmy>(), ("m_amy", amy), ("m_santeSlider", health));
         var cycle = Make("DayNight", 0, 0, 0);
         cycle.AddComponent<PlayableDirector>();
-        Set(cycle.AddComponent<TimelineDayNightManager>(), ("m_dayDuration", 5f), ("m_nightDuration", 15f),
+        Set(cycle.AddComponent<TimelineDayNightManager>(), ("m_dayDuration", 5f), ("m_nightDuration", 8f),
             ("m_dayToNight", new PlayableAsset { name = "DayToNight" }), ("m_nightToDay", new PlayableAsset { name = "NightToDay" }),
             ("m_startColorSky", new Color(0.8f, 0.9f, 1f)), ("m_endColorSky", new Color(0.05f, 0.05f, 0.2f)),
             ("m_startColorCam", new Color(0.5f, 0.7f, 1f)), ("m_endColorCam", new Color(0f, 0f, 0.1f)),
