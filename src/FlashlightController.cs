@@ -93,6 +93,7 @@ public class FlashlightController : MonoBehaviour
     public void TurnOn()
     {
         m_light.gameObject.SetActive(true);
+        m_beam.gameObject.SetActive(true);
         _beaming = true;
         // Each call starts its own countdown. An earlier countdown still turns the light off at
         // its own time.

@@ -90,7 +90,7 @@ public class TimelineDayNightManager : MonoBehaviour
 
     void Start()
     {
-        _night = true;
+        _night = false;
         // A PlayableDirector is needed on this object whenever a transition asset is assigned.
         _playableDirector = GetComponent<PlayableDirector>();
         _animationTime = 0.0f;
@@ -148,14 +148,17 @@ public class TimelineDayNightManager : MonoBehaviour
             yield return new WaitForSeconds(m_nightDuration);
             Debug.Log("Switching to day");
 
-            // Start and end colours for the camera and sky swap so the next lerp runs back from
-            // the night colours.
+            // Start and end colours for the camera, sky and equator swap so the next lerp runs back
+            // from the night colours.
             m_transitColor = m_startColorCam;
             m_startColorCam = m_endColorCam;
             m_endColorCam = m_transitColor;
             m_transitColor = m_startColorSky;
             m_startColorSky = m_endColorSky;
             m_endColorSky = m_transitColor;
+            m_transitColor = m_startColorEquator;
+            m_startColorEquator = m_endColorEquator;
+            m_endColorEquator = m_transitColor;
             if (m_nightToDay)
             {
                 _playableDirector.Play(m_nightToDay);
