@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore }
+    public enum QueryTriggerInteraction { Ignore }
 
     public enum ForceMode { Force, Impulse }
 

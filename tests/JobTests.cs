@@ -36,6 +36,13 @@ public class JobTests
         return log.ToString();
     }
 
+    static void AssertCaught(GameObject amy, Slider bar, string scene)
+    {
+        Assert.False(amy.activeSelf);
+        Assert.Equal(0f, bar.value);
+        Assert.Equal(scene, SceneManager.activeSceneName);
+    }
+
     static Color[] Colours() => new[] { RenderSettings.ambientSkyColor, RenderSettings.ambientEquatorColor, Camera.main.backgroundColor };
 
     static float Gap(Color[] a, Color[] b) => a.Zip(b, (x, y) => Math.Abs(x.r - y.r) + Math.Abs(x.g - y.g) + Math.Abs(x.b - y.b)).Sum();
@@ -166,9 +173,7 @@ public class JobTests
         Assert.Equal(1f, health.value);
 
         Run("wait 2");
-        Assert.False(amy.activeSelf);
-        Assert.Equal(0f, health.value);
-        Assert.Equal("GAME OVER", SceneManager.activeSceneName);
+        AssertCaught(amy, health, "GAME OVER");
     }
 
     [Fact]
@@ -187,9 +192,7 @@ public class JobTests
 
         amy.transform.position = peluche.position + new Vector3(0, 0, -0.7f);
         Run("wait 1");
-        Assert.False(amy.activeSelf);
-        Assert.Equal(0f, sanity.value);
-        Assert.Equal("tutorial", SceneManager.activeSceneName);
+        AssertCaught(amy, sanity, "tutorial");
     }
 
     [Fact]
@@ -206,9 +209,7 @@ public class JobTests
 
         amy.SetActive(true);
         Run("wait 5");
-        Assert.False(amy.activeSelf);
-        Assert.Equal(0f, health.value);
-        Assert.Equal("GAME OVER", SceneManager.activeSceneName);
+        AssertCaught(amy, health, "GAME OVER");
     }
 
     [Fact]
