@@ -66,7 +66,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag => gameObject.tag;
 
         public bool CompareTag(string tag) => gameObject.tag == tag;
 
