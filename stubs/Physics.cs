@@ -46,7 +46,7 @@ namespace UnityEngine
                 var reach = radius + other.radius;
                 if (other.gameObject == gameObject || apart.magnitude >= reach || side.magnitude < 1e-4f) continue;
                 transform.position += side.normalized * ((float)Math.Sqrt(reach * reach - apart.y * apart.y) - side.magnitude);
-                gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = other, point = other.ClosestPoint(worldCenter), normal = apart.normalized });
+                gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit { collider = other, normal = apart.normalized });
             }
         }
     }
@@ -54,7 +54,7 @@ namespace UnityEngine
     public class ControllerColliderHit
     {
         public Collider collider;
-        public Vector3 point, normal;
+        public Vector3 normal;
         public Transform transform => collider.transform;
     }
 
@@ -65,7 +65,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
         public Collider collider;
         public Rigidbody rigidbody => collider.attachedRigidbody;
@@ -138,7 +138,7 @@ namespace UnityEngine
                 var distance = -along - (float)Math.Sqrt(square);
                 if (distance < 0 || distance > maxDistance || hitInfo.collider && distance >= hitInfo.distance) continue;
                 var normal = (origin + direction * distance - c.worldCenter).normalized;
-                hitInfo = new RaycastHit { point = c.worldCenter + normal * c.radius, normal = normal, distance = distance, collider = c };
+                hitInfo = new RaycastHit { point = c.worldCenter + normal * c.radius, distance = distance, collider = c };
             }
             return hitInfo.collider;
         }
