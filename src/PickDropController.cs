@@ -122,7 +122,7 @@ public class PickDropController : MonoBehaviour
 
                 // After the drop the object falls straight down with X and Z frozen for m_lockTime
                 // seconds.
-                body.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
+                if (body) { body.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ; }
 
 
                 _currentPick.parent = null;
@@ -142,7 +142,8 @@ public class PickDropController : MonoBehaviour
         yield return new WaitForSeconds(m_lockTime);
         if (_currentPick)
         {
-            _currentPick.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
+            var body = _currentPick.GetComponent<Rigidbody>();
+            if (body) { body.constraints = RigidbodyConstraints.None; }
             _currentPick = null;
         }
     }

@@ -108,6 +108,14 @@ public class JobTests
         Run("wait 3");
         Assert.Equal(RigidbodyConstraints.None, toy.GetComponent<Rigidbody>().constraints);
         Assert.Null(pickDrop.currentPick);
+
+        // An object with no Rigidbody is dropped and freed as well.
+        var doll = new GameObject("Doll") { tag = "Pickable" };
+        doll.AddComponent<SphereCollider>().radius = 0.15f;
+        doll.transform.position = pickDrop.transform.position + pickDrop.transform.forward * 0.3f;
+        Run("pick", "wait 1", "pick", "wait 4");
+        Assert.Null(doll.transform.parent);
+        Assert.Null(pickDrop.currentPick);
     }
 
     [Fact]
