@@ -19,12 +19,12 @@ public class HandlingController : MonoBehaviour
 
     private Animator _animator;
     private CharacterController _characterController;
-    private PickDropController _pickDropContoller;
+    private PickDropController _pickDropController;
     private ProbeStatus _probeStatus;
     // Start is called before the first frame update
     void Start()
     {
-        _pickDropContoller = GetComponent<PickDropController>();
+        _pickDropController = GetComponent<PickDropController>();
         _characterController = GetComponent<CharacterController>();
         _animator = GetComponent<Animator>();
         _probeStatus = ProbeStatus.none;
@@ -37,7 +37,7 @@ public class HandlingController : MonoBehaviour
         // The probe still runs while an object is held, but classification is skipped. IsPushing
         // keeps its last value and no new pick target is recorded until the held object is
         // released.
-        if (_pickDropContoller.currentPick) return;
+        if (_pickDropController.currentPick) return;
 
         _probeStatus = hit ? ClassifyCollider(hit) : ProbeStatus.none;
         switch(_probeStatus)
@@ -49,7 +49,7 @@ public class HandlingController : MonoBehaviour
                 _animator.SetBool("IsPushing", false);
                 // This only records the target. The pick itself starts when the pick/drop input
                 // fires the animator trigger.
-                _pickDropContoller.PickObject(hit.transform);
+                _pickDropController.PickObject(hit.transform);
                 break;
             default:
                 _animator.SetBool("IsPushing", false);
