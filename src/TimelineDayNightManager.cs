@@ -84,7 +84,7 @@ public class TimelineDayNightManager : MonoBehaviour
     Color _currentColorEquator;
     PlayableDirector _playableDirector;
 
-    float Anim = 0f;
+    float _cycleTime = 0f;
     [SerializeField]
     GameObject Monstre;
 
@@ -104,10 +104,10 @@ public class TimelineDayNightManager : MonoBehaviour
 
     private void LateUpdate()
     {
-        // The colour lerp runs only while Anim equals the day total or the day-plus-night total.
-        // Exact float equality holds because Anim is built from these same additions. With day 60
-        // and night 30, it runs from when 60 is added until 90 is added, then from 90 on.
-        if (Anim == m_dayDuration || Anim == m_dayDuration + m_nightDuration)
+        // The colour lerp runs only while _cycleTime equals the day total or the day-plus-night
+        // total. Exact float equality holds because _cycleTime is built from these same additions.
+        // With day 60 and night 30, it runs from when 60 is added until 90 is added, then from 90 on.
+        if (_cycleTime == m_dayDuration || _cycleTime == m_dayDuration + m_nightDuration)
         {
             _animationTime += Time.deltaTime;
             // _animationTime divided by m_animationLength is normalised curve time. A length of 4
@@ -126,9 +126,9 @@ public class TimelineDayNightManager : MonoBehaviour
     IEnumerator CycleDayNight()
     {
 
-        // After one day and one night Anim equals the total, so with positive durations the body
-        // runs once.
-        while (Anim < m_dayDuration + m_nightDuration)
+        // After one day and one night _cycleTime equals the total, so with positive durations the
+        // body runs once.
+        while (_cycleTime < m_dayDuration + m_nightDuration)
         {
 
             yield return new WaitForSeconds(m_dayDuration);
@@ -138,7 +138,7 @@ public class TimelineDayNightManager : MonoBehaviour
             {
                 _playableDirector.Play(m_dayToNight);
             }
-            Anim += m_dayDuration;
+            _cycleTime += m_dayDuration;
             // The monster appears 3 seconds after the day-to-night timeline starts.
             yield return new WaitForSeconds(3f);
             Monstre.SetActive(true);
@@ -163,7 +163,7 @@ public class TimelineDayNightManager : MonoBehaviour
             {
                 _playableDirector.Play(m_nightToDay);
             }
-            Anim += m_nightDuration;
+            _cycleTime += m_nightDuration;
             // Reset so the return lerp starts at curve time 0.
             _animationTime = 0;
             yield return new WaitForSeconds(3f);
