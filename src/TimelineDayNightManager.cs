@@ -80,7 +80,7 @@ public class TimelineDayNightManager : MonoBehaviour
     float _animationTime;
     Color _currentColorSky;
     Color _currentColorCam;
-    Color m_transitColor;
+    Color _transitColor;
     Color _currentColorEquator;
     PlayableDirector _playableDirector;
 
@@ -150,15 +150,15 @@ public class TimelineDayNightManager : MonoBehaviour
 
             // Start and end colours for the camera, sky and equator swap so the next lerp runs back
             // from the night colours.
-            m_transitColor = m_startColorCam;
+            _transitColor = m_startColorCam;
             m_startColorCam = m_endColorCam;
-            m_endColorCam = m_transitColor;
-            m_transitColor = m_startColorSky;
+            m_endColorCam = _transitColor;
+            _transitColor = m_startColorSky;
             m_startColorSky = m_endColorSky;
-            m_endColorSky = m_transitColor;
-            m_transitColor = m_startColorEquator;
+            m_endColorSky = _transitColor;
+            _transitColor = m_startColorEquator;
             m_startColorEquator = m_endColorEquator;
-            m_endColorEquator = m_transitColor;
+            m_endColorEquator = _transitColor;
             if (m_nightToDay)
             {
                 _playableDirector.Play(m_nightToDay);
