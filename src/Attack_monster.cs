@@ -12,7 +12,7 @@ public class Attack_monster: MonoBehaviour
 
 
 
-    private bool time = true;
+    private bool canAttack = true;
     private int PointDeVie = 3;
     RaycastHit hit;
 
@@ -60,9 +60,9 @@ public class Attack_monster: MonoBehaviour
             {
                 monstre.SetDestination(fille.position);
 
-                // time stays false for one second after a hit, so Attack is not retriggered every
-                // frame.
-                if (time)
+                // canAttack stays false for one second after a hit, so Attack is not retriggered
+                // every frame.
+                if (canAttack)
                 {
                     _animator.SetTrigger("Attack");
                 }
@@ -80,7 +80,7 @@ public class Attack_monster: MonoBehaviour
     void attack_objet()
     {
         PointDeVie--;
-        time = false;
+        canAttack = false;
         _animator.SetBool("Ismoving", false);
         StartCoroutine("Delay_vie");
     }
@@ -91,7 +91,7 @@ public class Attack_monster: MonoBehaviour
 
         // A realtime wait ignores Time.timeScale.
         yield return new WaitForSecondsRealtime(1f);
-        time = true;
+        canAttack = true;
 
     }
 }
