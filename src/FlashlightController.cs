@@ -85,7 +85,7 @@ public class FlashlightController : MonoBehaviour
         }
         else
         {
-            Debug.Log($"No hit damage found on target");
+            Debug.Log("No hit damage found on target");
         }
     }
 
